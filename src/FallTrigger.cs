@@ -60,6 +60,9 @@ public class FallTrigger : MonoBehaviour
             
             if (player != null && masterController != null)
             {
+                // 在玩家坠落的位置播放死亡特效
+                PlayDeathEffect(other.transform.position);
+                
                 // 直接调用MasterController的复活方法
                 if (teleportImmediately)
                 {

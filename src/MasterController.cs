@@ -142,7 +142,7 @@ public class MasterController : MonoBehaviour
         
         // 将玩家位置设置到重生点
         // 注意：使用position而不是localPosition，因为重生点可能在世界空间中
-        Vector3 respawnPosition = spawnPoint.position;
+        Vector3 respawnPosition = spawnPoint.position + Vector3.up * respawnHeightOffset;
 
         // An enabled CharacterController overrides direct transform changes, so it is turned off
         // for the move and back on after it.

@@ -62,11 +62,12 @@ public class FallTests : Level
         Scene(() =>
         {
             player = Player();
-            Make<MasterController>("MasterController", 0, 0);
+            Make<MasterController>("MasterController", 0, 0).respawnHeightOffset = 1.5f;
             if (withSavePoint)
                 savePoint = Make<SavePoint>("SavePoint", 0, 0, typeof(BoxCollider));
             fall = Make<FallTrigger>("FallZone", 0, 1, typeof(BoxCollider));
             Host.Set(fall, "teleportImmediately", immediately);
+            Host.Set(fall, "deathEffect", Host.Asset(new GameObject("DeathEffect", typeof(Renderer))));
         });
     }
 
@@ -78,7 +79,9 @@ public class FallTests : Level
         savePoint.spawnPoint = spawn;
         Host.Run(13, KeyCode.W);
         Assert.Contains("玩家进入了坠落区域: FallZone", Log.ToString());
-        AssertAt(3, 0, -4, player);
+        AssertAt(3, 1.5f, -4, player);
+        AssertAt(0, 0, 0.52f, Object.FindObjectOfType<Renderer>());
+        Assert.Equal("DeathEffect(Clone)", Object.FindObjectOfType<Renderer>().name);
     }
 
     [Fact]
@@ -91,7 +94,7 @@ public class FallTests : Level
         AssertAt(0, 0, 0.52f, player);
         Host.Run(1, KeyCode.W);
         Assert.True(player.enabled);
-        AssertAt(0, 0, 0, player);
+        AssertAt(0, 1.5f, 0, player);
     }
 
     [Fact]
