@@ -34,7 +34,7 @@ public static class Program
                 List<KeyCode> keys = new List<KeyCode>();
                 foreach (string word in words.Skip(counted ? 1 : 0))
                 {
-                    string name = Enum.GetNames(typeof(KeyCode)).FirstOrDefault(k => k != "None" && k.Equals(word, StringComparison.OrdinalIgnoreCase));
+                    string name = Enum.GetNames(typeof(KeyCode)).FirstOrDefault(k => k.Equals(word, StringComparison.OrdinalIgnoreCase));
                     if (name == null)
                     {
                         Console.WriteLine($"cannot read \"{line}\": unknown key {word}");
