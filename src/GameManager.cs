@@ -34,6 +34,8 @@ public class GameManager : MonoBehaviour
         {
             Instance = this;
             DontDestroyOnLoad(gameObject);
+            // 场景重新加载完成后才清除 isGameOver，加载前的重复 GameOver 会被忽略
+            SceneManager.sceneLoaded += (scene, mode) => isGameOver = false;
         }
         else
         {
@@ -94,7 +96,6 @@ public class GameManager : MonoBehaviour
         Debug.Log($"游戏结束: {reason}");
     
         // 重置状态，确保下一次游戏能正常开始
-        isGameOver = false;
         isGameStarted = false;
         MaskController.Clear();
         
