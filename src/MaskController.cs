@@ -77,7 +77,7 @@ public class MaskController
     /// 切换面具 - 根据目标面具类型显示/隐藏对应物体
     /// </summary>
     /// <param name="maskType">目标面具类型：0=红色, 1=蓝色, 2=黄色, 3=none</param>
-    public static void SwitchMask(ObjectMaskTag.MaskType maskType, ThirdPersonController go)
+    public static void SwitchMask(ObjectMaskTag.MaskType maskType, ThirdPersonController player)
     {   
         // Colliders change at once. Renderers go to StartTransitionMask with one isMaskOn flag per
         // slot, so both arrays must stay in red, blue, yellow order. MaskType.none matches no
@@ -87,9 +87,9 @@ public class MaskController
             // 显示红色面具物体，隐藏其他面具物体
             List<Renderer>[] renderers = new List<Renderer>[]
             {
-                Instance.TurnMaskObjects(0, true, go),
-                Instance.TurnMaskObjects(1, false, go),
-                Instance.TurnMaskObjects(2, false, go),
+                Instance.TurnMaskObjects(0, true, player),
+                Instance.TurnMaskObjects(1, false, player),
+                Instance.TurnMaskObjects(2, false, player),
             };
             
             bool[] isMaskOn = new bool[]
@@ -99,16 +99,16 @@ public class MaskController
                 false,
             };
             
-            go.StartTransitionMask(renderers, isMaskOn, 0.15f);
+            player.StartTransitionMask(renderers, isMaskOn, 0.15f);
         }
         else if (maskType == ObjectMaskTag.MaskType.blue)
         {
             // 显示蓝色面具物体，隐藏其他面具物体
             List<Renderer>[] renderers = new List<Renderer>[]
             {
-                Instance.TurnMaskObjects(0, false, go),
-                Instance.TurnMaskObjects(1, true, go),
-                Instance.TurnMaskObjects(2, false, go),
+                Instance.TurnMaskObjects(0, false, player),
+                Instance.TurnMaskObjects(1, true, player),
+                Instance.TurnMaskObjects(2, false, player),
             };
             
             bool[] isMaskOn = new bool[]
@@ -118,16 +118,16 @@ public class MaskController
                 false,
             };
             
-            go.StartTransitionMask(renderers, isMaskOn, 0.15f);
+            player.StartTransitionMask(renderers, isMaskOn, 0.15f);
         }
         else if (maskType == ObjectMaskTag.MaskType.yellow)
         {
             // 显示黄色面具物体，隐藏其他面具物体
             List<Renderer>[] renderers = new List<Renderer>[]
             {
-                Instance.TurnMaskObjects(0, false, go),
-                Instance.TurnMaskObjects(1, false, go),
-                Instance.TurnMaskObjects(2, true, go),
+                Instance.TurnMaskObjects(0, false, player),
+                Instance.TurnMaskObjects(1, false, player),
+                Instance.TurnMaskObjects(2, true, player),
             };
         
             bool[] isMaskOn = new bool[]
@@ -137,7 +137,7 @@ public class MaskController
                 true,
             };
 
-            go.StartTransitionMask(renderers, isMaskOn, 0.15f);
+            player.StartTransitionMask(renderers, isMaskOn, 0.15f);
         }
     }
 
@@ -159,7 +159,7 @@ public class MaskController
     /// </summary>
     /// <param name="index">面具类型索引：0=红色, 1=蓝色, 2=黄色</param>
     /// <param name="isEnabled">true=启用碰撞器，false=禁用碰撞器</param>
-    private List<Renderer> TurnMaskObjects(int index, bool isEnabled, ThirdPersonController go)
+    private List<Renderer> TurnMaskObjects(int index, bool isEnabled, ThirdPersonController player)
     {
         // 参数校验：确保索引有效且列表存在
         if (maskObjects == null || maskObjects.Length <= index)
